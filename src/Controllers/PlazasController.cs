@@ -94,10 +94,10 @@ namespace FiwareProyecto.Controllers
         {
             using (var httpClient = new HttpClient())
             {
-                httpClient.BaseAddress = new Uri("http://192.168.91.137:1026/v2/entities/");
+                httpClient.BaseAddress = new Uri(System.Configuration.ConfigurationManager.AppSettings["urlOrion"]);
 
 
-                var Task = httpClient.PostAsJsonAsync("http://192.168.91.137:1026/v2/entities/",plazas);
+                var Task = httpClient.PostAsJsonAsync(httpClient.BaseAddress, plazas);
                 Task.Wait();
                 var postResult = Task.Result;
                 if (postResult.IsSuccessStatusCode)

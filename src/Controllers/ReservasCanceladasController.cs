@@ -1,5 +1,4 @@
 using FiwareProyecto.BaseDeDatos;
-using FiwareProyecto.Recursos;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -12,7 +12,7 @@ using FiwareProyecto.Models.ViewModels;
 
 namespace FiwareProyecto.Controllers
 {
-    public class UsuariosController : Helper.CheckSecurity
+    public class UsuariosController : CheckSecurity
     {
         //ATRIBUTOS
         private FiwareEntities db = new FiwareEntities();
@@ -115,7 +115,7 @@ namespace FiwareProyecto.Controllers
                     List<Roles> listaRolesDefecto = db.Roles.Where(r => r.idRol == 2).ToList();
                     usuario.fechaAlta = DateTime.Now;
                     usuario.activo = true;
-                    usuario.password = Helper.CheckSecurity.GetSHA256(usuario.password);
+                    usuario.password = CheckSecurity.GetSHA256(usuario.password);
                     usuario.Roles = db.Roles.Where(c => c.idRol == 2).ToList();
 
                     db.Usuario.Add(usuario);

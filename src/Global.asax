@@ -1,0 +1,1 @@
+<%@ Application Inherits="FiwareProyecto.MvcApplication" Language="C#" %>

@@ -1,0 +1,12 @@
+namespace FiwareProyecto.Models
+{
+    /// <summary>
+    /// Un parking, entidad "Parking" del Orion Context Broker leída con options=keyValues.
+    /// </summary>
+    public class Parking
+    {
+        public int id { get; set; }
+        public string type { get; set; }
+        public string nombre { get; set; }
+    }
+}

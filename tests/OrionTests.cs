@@ -1,0 +1,55 @@
+using System.Threading.Tasks;
+using Xunit;
+
+namespace FiwareProyecto.Tests
+{
+    /// <summary>
+    /// Parkings y plazas en el sustituto del Orion Context Broker (stubs/orion.py), que arranca run.sh test.
+    /// </summary>
+    public class OrionTests
+    {
+        [Fact]
+        public async Task Parking_crear_ver_y_borrar()
+        {
+            var n = new Navegador();
+            await n.Cuenta();
+            Assert.Contains("/Parking/Details/71", await n.Abrir("Parking/create", "id", "71", "nombre.value", "ParkingSegovia"));
+            Assert.Equal("/Parking", n.Ruta);
+            Assert.Contains("ParkingSegovia", await n.Abrir("Parking/Details/71"));
+            Assert.DoesNotContain("/Parking/Details/71", await n.Abrir("Parking/Delete/71"));
+        }
+
+        [Fact]
+        public async Task Plazas_de_cada_ciudad_en_su_lista_y_editadas()
+        {
+            var n = new Navegador();
+            await n.Cuenta();
+            string valladolid = await n.Abrir("Plazas/create", "id", "V-1", "type", "Plaza-Valladolid", "estado.value", "Libre");
+            Assert.Equal("/Plazas", n.Ruta);
+            string segovia = await n.Abrir("Plazas/create", "id", "S-1", "type", "Plaza-Segovia", "estado.value", "Libre");
+            Assert.Equal("/Plazas/IndexP", n.Ruta);
+            Assert.Contains("/Plazas/Details/S-1", segovia);
+            Assert.DoesNotContain("/Plazas/Details/V-1", segovia);
+            valladolid = await n.Abrir("Plazas/Index");
+            Assert.Contains("/Plazas/Details/V-1", valladolid);
+            Assert.DoesNotContain("/Plazas/Details/S-1", valladolid);
+
+            await n.Abrir("Plazas/Edit", "id", "V-1", "estado", "Ocupada");
+            Assert.Contains("Plaza-Valladolid: Ocupada", await n.Abrir("Plazas/Details/V-1"));
+            await n.Abrir("Plazas/Delete/S-1");
+            Assert.DoesNotContain("/Plazas/Details/S-1", await n.Abrir("Plazas/IndexP"));
+        }
+
+        [Fact]
+        public async Task Crear_con_un_id_que_ya_existe_se_queda_en_el_formulario()
+        {
+            var n = new Navegador();
+            await n.Cuenta();
+            await n.Abrir("Parking/create", "id", "72", "nombre.value", "ParkingValladolid");
+            Assert.Contains("Server Error. Please contact administrator.", await n.Abrir("Parking/create", "id", "72", "nombre.value", "ParkingSegovia"));
+            Assert.Equal("/Parking/create", n.Ruta);
+            await n.Abrir("Plazas/create", "id", "V-2", "type", "Plaza-Valladolid", "estado.value", "Libre");
+            Assert.Contains("Server Error. Please contact administrator.", await n.Abrir("Plazas/create", "id", "V-2", "type", "Plaza-Segovia", "estado.value", "Libre"));
+        }
+    }
+}
