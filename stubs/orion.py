@@ -53,13 +53,11 @@ class Orion(BaseHTTPRequestHandler):
             datos = self.rfile.read(int(self.headers.get('Content-Length', 0)))
         return json.loads(datos or b'{}')
 
-    def responder(self, codigo, datos=None, cabeceras=()):
+    def responder(self, codigo, datos=None):
         texto = b'' if datos is None else json.dumps(datos).encode()
         self.send_response(codigo)
         if datos is not None:
             self.send_header('Content-Type', 'application/json')
-        for nombre, valor in cabeceras:
-            self.send_header(nombre, valor)
         self.send_header('Content-Length', str(len(texto)))
         self.end_headers()
         self.wfile.write(texto)
@@ -81,13 +79,11 @@ class Orion(BaseHTTPRequestHandler):
         ruta, consulta, valores = self.peticion()
         datos = self.cuerpo()
         if ruta == []:
-            if 'id' not in datos:
-                return self.responder(400, {'error': 'BadRequest', 'description': 'entity id is missing'})
             id = str(datos['id'])
             if id in entidades:
                 return self.responder(422, {'error': 'Unprocessable', 'description': 'Already Exists'})
             entidades[id] = dict(id=id, type=datos.get('type') or 'Thing', **atributos(datos, valores))
-            self.responder(201, cabeceras=[('Location', '/v2/entities/' + id + '?type=' + entidades[id]['type'])])
+            self.responder(201)
         elif ruta and len(ruta) == 2 and ruta[1] == 'attrs' and ruta[0] in entidades:
             entidades[ruta[0]].update(atributos(datos, valores))
             self.responder(204)

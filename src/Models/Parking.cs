@@ -6,7 +6,6 @@ namespace FiwareProyecto.Models
     public class Parking
     {
         public int id { get; set; }
-        public string type { get; set; }
         public string nombre { get; set; }
     }
 }
