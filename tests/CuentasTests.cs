@@ -25,6 +25,16 @@ namespace FiwareProyecto.Tests
         }
 
         [Fact]
+        public async Task Las_paginas_son_del_usuario_de_la_sesion_y_no_del_email_de_otra_entrada()
+        {
+            var n = new Navegador();
+            string email = await n.Cuenta();
+            string emailAdmin = await new Navegador().Cuenta(admin: true);
+            Assert.Contains("No encontramos sus datos", await n.Entrar(emailAdmin, "otra"));
+            Assert.Contains("Ha entrado como " + email + " (usuario)", await n.Abrir("Home/Index"));
+        }
+
+        [Fact]
         public async Task Entrada_rechazada_por_email_clave_o_baja()
         {
             var n = new Navegador();

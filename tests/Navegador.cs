@@ -25,11 +25,15 @@ namespace FiwareProyecto.Tests
         // La ruta de la última página mostrada, tras las redirecciones.
         public string Ruta;
 
+        // El código HTTP de la última respuesta.
+        public HttpStatusCode Codigo;
+
         public async Task<string> Abrir(string ruta, params string[] campos)
         {
             var pares = Enumerable.Range(0, campos.Length / 2).ToDictionary(i => campos[2 * i], i => campos[2 * i + 1]);
             HttpResponseMessage res = campos.Length == 0 ? await cliente.GetAsync(ruta) : await cliente.PostAsync(ruta, new FormUrlEncodedContent(pares));
             string html = await res.Content.ReadAsStringAsync();
+            Codigo = res.StatusCode;
             Assert.True(res.IsSuccessStatusCode, html);
             Ruta = res.RequestMessage.RequestUri.AbsolutePath;
             return html;

@@ -41,6 +41,26 @@ namespace FiwareProyecto.Tests
         }
 
         [Fact]
+        public async Task Sin_sesion_no_se_crea_cambia_ni_borra()
+        {
+            var n = new Navegador();
+            await n.Cuenta();
+            await n.Abrir("Parking/create", "id", "73", "nombre.value", "ParkingSoria");
+            await n.Abrir("Plazas/create", "id", "V-3", "type", "Plaza-Valladolid", "estado.value", "Libre");
+            var anonimo = new Navegador();
+            await anonimo.Abrir("Parking/Delete/73");
+            await anonimo.Abrir("Parking/create", "id", "74", "nombre.value", "ParkingAvila");
+            await anonimo.Abrir("Plazas/Delete/V-3");
+            await anonimo.Abrir("Plazas/Edit", "id", "V-3", "estado", "Ocupada");
+            await anonimo.Abrir("Plazas/create", "id", "V-4", "type", "Plaza-Valladolid", "estado.value", "Libre");
+            string parkings = await n.Abrir("Parking/Index");
+            Assert.Contains("/Parking/Details/73", parkings);
+            Assert.DoesNotContain("/Parking/Details/74", parkings);
+            Assert.Contains("Plaza-Valladolid: Libre", await n.Abrir("Plazas/Details/V-3"));
+            Assert.DoesNotContain("/Plazas/Details/V-4", await n.Abrir("Plazas/Index"));
+        }
+
+        [Fact]
         public async Task Crear_con_un_id_que_ya_existe_se_queda_en_el_formulario()
         {
             var n = new Navegador();

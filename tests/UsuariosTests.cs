@@ -1,6 +1,8 @@
 using System;
+using System.Net;
 using System.Threading.Tasks;
 using Xunit;
+using Xunit.Sdk;
 
 namespace FiwareProyecto.Tests
 {
@@ -21,6 +23,38 @@ namespace FiwareProyecto.Tests
             Assert.Contains(email, lista);
             Assert.Contains(emailAdmin, lista);
             Assert.Contains(email, await n.Abrir("Usuarios/Details/" + Navegador.IdDe(email)));
+        }
+
+        [Fact]
+        public async Task Sin_ser_administrador_no_se_ve_ni_se_cambia_otra_cuenta()
+        {
+            var n = new Navegador();
+            string id = Navegador.IdDe(await n.Cuenta()).ToString();
+            string otro = Navegador.IdDe(await new Navegador().Cuenta()).ToString();
+            Navegador.Sql("UPDATE Usuario SET fechaBaja = @p0 WHERE idUsuario = @p1", DateTime.Now, otro);
+            foreach (Func<Task<string>> pagina in new Func<Task<string>>[] {
+                () => n.Abrir("Usuarios/Details/" + otro), () => n.Abrir("Usuarios/Edit/" + otro), () => n.Abrir("Usuarios/Delete/" + otro),
+                () => n.Enviar("Usuarios/Edit/" + id, "idUsuario", otro, "nombre", "Eva", "activo", "true"),
+                () => n.Enviar("Usuarios/Delete/" + id, "id", otro) })
+            {
+                await Assert.ThrowsAsync<TrueException>(pagina);
+                Assert.Equal(HttpStatusCode.Forbidden, n.Codigo);
+            }
+            Assert.Equal("Ana", Navegador.Sql("SELECT nombre FROM Usuario WHERE idUsuario = @p0", otro));
+        }
+
+        [Fact]
+        public async Task El_administrador_edita_otra_cuenta_segun_sus_reservas_y_sin_cambiar_su_rol()
+        {
+            var admin = new Navegador();
+            await admin.Cuenta(admin: true);
+            string email = await new Navegador().Cuenta();
+            long id = Navegador.IdDe(email);
+            Navegador.Reservar(email, 8002, true);
+            Assert.Contains("Debe cancelar sus reservas antes de darse de baja", await admin.Enviar("Usuarios/Edit/" + id,
+                "idUsuario", id.ToString(), "nombre", "Eva", "activo", "false"));
+            await admin.Enviar("Usuarios/Edit/" + id, "idUsuario", id.ToString(), "nombre", "Eva", "activo", "true");
+            Assert.Equal(2L, Navegador.Sql("SELECT idRol FROM UsuarioRoles WHERE idUsuario = @p0", id));
         }
 
         [Fact]
@@ -54,6 +88,12 @@ namespace FiwareProyecto.Tests
             Assert.DoesNotContain(email, await admin.Enviar("Usuarios/Delete/" + id));
             Assert.Equal("/Usuarios", admin.Ruta);
             Assert.Equal(0L, Navegador.Sql("SELECT COUNT(*) FROM Usuario WHERE idUsuario = @p0", id));
+
+            var n = new Navegador();
+            id = Navegador.IdDe(await n.Cuenta());
+            Navegador.Sql("UPDATE Usuario SET fechaBaja = @p0 WHERE idUsuario = @p1", DateTime.Now, id);
+            await n.Enviar("Usuarios/Delete/" + id);
+            Assert.Equal("/Login/Index", n.Ruta);
         }
     }
 }

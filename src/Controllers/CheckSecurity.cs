@@ -17,12 +17,12 @@ namespace FiwareProyecto.Controllers
         public Usuario controlUsuario()
         {
 
-            HttpCookie ct = this.ControllerContext.HttpContext.Request.Cookies["Email"];
+            object ct = Session["idUser"];
             if (ct == null)
             {
                 return null;
             }
-            Usuario p = db.Usuario.FirstOrDefault(us => us.email == ct.Value);
+            Usuario p = db.Usuario.Find(ct);
             return p;
         }
 

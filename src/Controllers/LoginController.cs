@@ -42,7 +42,7 @@ namespace FiwareProyecto.Controllers
             if (existe == true)
             {
                 //Escribimos la cookie de autenticación
-                FormsAuthentication.SetAuthCookie(existe.ToString(), true);
+                FormsAuthentication.SetAuthCookie(usuario, true);
 
                 //Grabamos los datos que necesitamos en la cookie
                 ControllerContext.HttpContext.Response.SetCookie(new HttpCookie("Email", usuario));

@@ -63,6 +63,10 @@ namespace FiwareProyecto.Controllers
         [HttpPost]
         public ActionResult create(ParkingViewModel parking)
         {
+            if (Session["idUser"] == null)
+            {
+                return Redirect("/Login/Index");
+            }
             using (var httpClient = new HttpClient())
             {
                 httpClient.BaseAddress = new Uri(System.Configuration.ConfigurationManager.AppSettings["urlOrion"]);
@@ -85,6 +89,10 @@ namespace FiwareProyecto.Controllers
         // GET: Contact delete
         public async Task<ActionResult> Delete(string id)
         {
+            if (Session["idUser"] == null)
+            {
+                return Redirect("/Login/Index");
+            }
             await modelP.DeleteContact(id); // delete the record where Id = id
             return RedirectToAction("Index");
         }

@@ -92,6 +92,10 @@ namespace FiwareProyecto.Controllers
         [HttpPost]
         public ActionResult create(PlazasViewModel plazas)
         {
+            if (Session["idUser"] == null)
+            {
+                return Redirect("/Login/Index");
+            }
             using (var httpClient = new HttpClient())
             {
                 httpClient.BaseAddress = new Uri(System.Configuration.ConfigurationManager.AppSettings["urlOrion"]);
@@ -126,6 +130,10 @@ namespace FiwareProyecto.Controllers
         [HttpPost]
         public async Task<ActionResult> Edit(Plazas c)
         {
+            if (Session["idUser"] == null)
+            {
+                return Redirect("/Login/Index");
+            }
             try
             {
                 await this.model.EditContact(c);
@@ -133,13 +141,18 @@ namespace FiwareProyecto.Controllers
             }
             catch
             {
-                return View();
+                ModelState.AddModelError(string.Empty, "Server Error. Please contact administrator.");
+                return View(c);
             }
         }
 
         // GET: Contact delete
         public async Task<ActionResult> Delete(string id)
         {
+            if (Session["idUser"] == null)
+            {
+                return Redirect("/Login/Index");
+            }
             await model.DeleteContact(id); // delete the record where Id = id
             return RedirectToAction("Index");
         }

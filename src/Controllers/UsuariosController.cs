@@ -84,6 +84,8 @@ namespace FiwareProyecto.Controllers
                 {
                     return new HttpStatusCodeResult(HttpStatusCode.BadRequest);
                 }
+                Usuario usuLogado = controlUsuario();
+                if (usuLogado.idUsuario != id && !ObtenerRol(usuLogado)) return new HttpStatusCodeResult(HttpStatusCode.Forbidden);
                 Usuario usuario = db.Usuario.Find(id);
                 if (usuario == null)
                 {
@@ -172,6 +174,7 @@ namespace FiwareProyecto.Controllers
             {
                 return new HttpStatusCodeResult(HttpStatusCode.BadRequest);
             }
+            if (Logado.idUsuario != id && !ObtenerRol(Logado)) return new HttpStatusCodeResult(HttpStatusCode.Forbidden);
 
             Usuario proy = await db.Usuario.FirstOrDefaultAsync(p => p.idUsuario == id);
             if (proy == null)
@@ -225,13 +228,14 @@ namespace FiwareProyecto.Controllers
 
                 Usuario pro = db.Usuario.Find(proy.idUsuario);
                 if (pro == null) return new HttpStatusCodeResult(HttpStatusCode.BadRequest);
+                if (Logado.idUsuario != pro.idUsuario && !esAdmin) return new HttpStatusCodeResult(HttpStatusCode.Forbidden);
 
-                Usuario usuarioReserva = db.Usuario.Where(u => u.email == usuLogado.email && u.password == usuLogado.password).FirstOrDefault();
+                Usuario usuarioReserva = pro;
                 IQueryable<Reserva> listaReserva = db.Reserva.Where(r => r.Usuario.Any(u => u.idUsuario == usuarioReserva.idUsuario));
 
 
 
-                pro.Roles = db.Roles.Where(c => c.idRol == proy.idUsuario).ToList();
+                pro.Roles = pro.Roles.ToList();
 
                 if (listaReserva.Any(c => c.activo == true && proy.activo == false))
                 {
@@ -287,6 +291,8 @@ namespace FiwareProyecto.Controllers
                 {
                     return new HttpStatusCodeResult(HttpStatusCode.BadRequest);
                 }
+                Usuario usuLogado = controlUsuario();
+                if (usuLogado.idUsuario != id && !ObtenerRol(usuLogado)) return new HttpStatusCodeResult(HttpStatusCode.Forbidden);
                 Usuario usuario = db.Usuario.Find(id);
                 if (usuario == null)
                 {
@@ -307,10 +313,13 @@ namespace FiwareProyecto.Controllers
             }
             else
             {
+                Usuario usuLogado = controlUsuario();
+                if (usuLogado.idUsuario != id && !ObtenerRol(usuLogado)) return new HttpStatusCodeResult(HttpStatusCode.Forbidden);
                 Usuario u = db.Usuario.Find(id);
+                if (u == null) return HttpNotFound();
 
                 // SACAMOS EL ROL DE ESE USUARIO PARA PASARSELO AL MÉTODO SIGUIENTE
-                Roles rol = u.Roles.Where(p => p.idRol == id).FirstOrDefault();
+                Roles rol = u.Roles.FirstOrDefault();
 
                 // Con esto le estamos quitando al usuario el rol que tenga
                 u.Roles.Remove(rol);
@@ -325,6 +334,7 @@ namespace FiwareProyecto.Controllers
                     u.activo = false;
                     db.Usuario.Remove(u);
                     db.SaveChanges();
+                    if (usuLogado.idUsuario == id) Session.Abandon();
                     return RedirectToAction("Index");
                 }
             }
