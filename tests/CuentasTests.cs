@@ -79,7 +79,7 @@ namespace FiwareProyecto.Tests
             var veinte = new Navegador();
             string email = Guid.NewGuid().ToString("N") + "@prueba.es";
             await veinte.Registrar(email);
-            Navegador.Sql("DELETE FROM Usuario WHERE idUsuario = 20; UPDATE Usuario SET idUsuario = 20 WHERE email = @p0", email);
+            Navegador.Sql("DELETE FROM Usuario WHERE idUsuario = 20 AND email <> @p0; UPDATE Usuario SET idUsuario = 20 WHERE email = @p0", email);
             await veinte.Entrar(email);
             Assert.Contains("Opciones de administración", await veinte.Abrir("Opciones/Index"));
         }
