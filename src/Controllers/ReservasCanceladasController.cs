@@ -30,12 +30,12 @@ namespace FiwareProyecto.Controllers
             else
             {
                 bool Admin = false;
-                String errorMessage = "";
-                string correo = "";
-                Int32? Resultado = 0;
+                string usuario = "";
+                string pass = "";
+                int? idUser = 0;
                 Usuario usuLogado = controlUsuario();
 
-                bool isValid = db1.Login(errorMessage, correo, out Resultado);
+                bool existe = db1.Login(usuario, pass, out idUser);
                 using (var context = new FiwareEntities())
                 {
                     // If no user has this email, usuarioLogado becomes null and the next line
