@@ -72,9 +72,9 @@ namespace FiwareProyecto.Controllers
                 httpClient.BaseAddress = new Uri(System.Configuration.ConfigurationManager.AppSettings["urlOrion"]);
 
 
-                var Task = httpClient.PostAsJsonAsync(httpClient.BaseAddress, parking);
-                Task.Wait();
-                var postResult = Task.Result;
+                var postTask = httpClient.PostAsJsonAsync(httpClient.BaseAddress, parking);
+                postTask.Wait();
+                var postResult = postTask.Result;
                 if (postResult.IsSuccessStatusCode)
                 {
                     return RedirectToAction("Index");

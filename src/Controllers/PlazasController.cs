@@ -101,9 +101,9 @@ namespace FiwareProyecto.Controllers
                 httpClient.BaseAddress = new Uri(System.Configuration.ConfigurationManager.AppSettings["urlOrion"]);
 
 
-                var Task = httpClient.PostAsJsonAsync(httpClient.BaseAddress, plazas);
-                Task.Wait();
-                var postResult = Task.Result;
+                var postTask = httpClient.PostAsJsonAsync(httpClient.BaseAddress, plazas);
+                postTask.Wait();
+                var postResult = postTask.Result;
                 if (postResult.IsSuccessStatusCode)
                 {
                     if (plazas.type == "Plaza-Segovia")
