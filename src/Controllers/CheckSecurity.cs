@@ -17,12 +17,12 @@ namespace FiwareProyecto.Controllers
         public Usuario controlUsuario()
         {
 
-            object ct = Session["idUser"];
-            if (ct == null)
+            object idUser = Session["idUser"];
+            if (idUser == null)
             {
                 return null;
             }
-            Usuario p = db.Usuario.Find(ct);
+            Usuario p = db.Usuario.Find(idUser);
             return p;
         }
 
