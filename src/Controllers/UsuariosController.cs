@@ -230,12 +230,9 @@ namespace FiwareProyecto.Controllers
                 if (pro == null) return new HttpStatusCodeResult(HttpStatusCode.BadRequest);
                 if (Logado.idUsuario != pro.idUsuario && !esAdmin) return new HttpStatusCodeResult(HttpStatusCode.Forbidden);
 
-                Usuario usuarioReserva = pro;
-                IQueryable<Reserva> listaReserva = db.Reserva.Where(r => r.Usuario.Any(u => u.idUsuario == usuarioReserva.idUsuario));
+                IQueryable<Reserva> listaReserva = db.Reserva.Where(r => r.Usuario.Any(u => u.idUsuario == pro.idUsuario));
 
 
-
-                pro.Roles = pro.Roles.ToList();
 
                 if (listaReserva.Any(c => c.activo == true && proy.activo == false))
                 {
